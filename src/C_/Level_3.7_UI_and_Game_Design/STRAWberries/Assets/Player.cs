@@ -326,7 +326,7 @@ public class Player : MonoBehaviour {
 		camPos = camPos + focusPoint;
 
 		RaycastHit hit;
-		if(Physics.Raycast(focusPoint, camPos-focusPoint, out hit, (camPos - transform.position).magnitude)) {
+		if(Physics.Raycast(focusPoint, camPos-focusPoint, out hit, (camPos - focusPoint).magnitude)) {
 			Camera.main.transform.position = hit.point;
 		}
 		else {
