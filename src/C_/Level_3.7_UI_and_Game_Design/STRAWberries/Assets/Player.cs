@@ -218,7 +218,7 @@ public class Player : MonoBehaviour {
 		Vector3 pos = transform.position + Vector3.up + transform.forward*1.75f;
 		RaycastHit hit;
 		if(Physics.Raycast(pos, Vector3.down, out hit)) {
-			Object prefab = Resources.Load(pPrefab, typeof(GameObject)) as GameObject;
+			Object prefab = Resources.Load(pPrefab, typeof(GameObject));
 			GameObject newPlant = (GameObject)Instantiate(prefab, hit.point, Quaternion.identity);
 			newPlant.transform.Rotate(0, Random.Range(0.0f, 360.0f), 0.0f);
 		}
@@ -253,7 +253,7 @@ public class Player : MonoBehaviour {
 		float selectionRange = 2.5f;
 		if(minSqrDist < selectionRange*selectionRange) {
 			if(!selectionCircle) {
-				Object prefab = Resources.Load("selectionCirclePrefab", typeof(GameObject)) as GameObject;
+				Object prefab = Resources.Load("selectionCirclePrefab", typeof(GameObject));
 				selectionCircle = (GameObject)Instantiate(prefab, nearestPlant.transform.position, Quaternion.identity);
 			}
 			else {
