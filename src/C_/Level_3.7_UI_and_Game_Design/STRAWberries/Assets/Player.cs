@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets;
 
 public class Player : MonoBehaviour {
 
@@ -28,7 +29,7 @@ public class Player : MonoBehaviour {
 		cameraYaw = -Mathf.PI*0.5f;
 		cameraPitch = Mathf.PI*0.2f;
 
-		foodTypeAmount = 4;
+		foodTypeAmount = Recepie.plantAmount;
 		food = new int[foodTypeAmount];
 		for(int i = 0; i < foodTypeAmount; ++i) {
 			food[i] = 0;
